@@ -1,0 +1,35 @@
+/// <summary>
+/// Every event that goes through EventCenter.
+/// </summary>
+public enum EventDefine
+{
+    AddScore,
+    UpdateScoreText,
+    InitPlayerData,
+    NextScene,
+    Hint,
+    PlayClickAudio,
+    ShowWaitPanel,
+    ShowMainPanel,
+    HideMainPanel,
+    ShowGamePanel,
+    HideGamePanel,
+    ShowGameOverPanel,
+    ShowRankPanel,
+    updateLeaderBoard,
+    ShowRulePanel,
+    ShowAboutPanel,
+    ShowShopPanel,
+    HideShopPanel,
+    ShowShopBtn_Buy,
+    ShowShopBtn_Use,
+    ShowShopBtn_yaoqing,
+    ShowShopBtn_duihuanma,
+    HideShopBtn_Buy,
+    HideShopBtn_Use,
+    HideShopBtn_yaoqing,
+    HideShopBtn_duihuanma,
+    refreshShopPanelUI,
+    HideDuiHuanMaPanel,
+    changeTargetPiFu,
+}
