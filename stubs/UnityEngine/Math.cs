@@ -10,6 +10,12 @@ namespace UnityEngine
         public float magnitude => (float)Math.Sqrt(x * x + y * y);
         public Vector2 normalized => magnitude > 1e-5f ? this / magnitude : new Vector2(0, 0);
         public static float Dot(Vector2 a, Vector2 b) => a.x * b.x + a.y * b.y;
+        /// <summary>Turns v about the origin, counter-clockwise.</summary>
+        internal static Vector2 Rotate(Vector2 v, float degrees)
+        {
+            double a = degrees * Math.PI / 180;
+            return new Vector2((float)(v.x * Math.Cos(a) - v.y * Math.Sin(a)), (float)(v.x * Math.Sin(a) + v.y * Math.Cos(a)));
+        }
         public static float Distance(Vector2 a, Vector2 b) => (a - b).magnitude;
         public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal) => inDirection - 2 * Dot(inDirection, inNormal) * inNormal;
         public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)

@@ -84,9 +84,10 @@ namespace UnityEngine
         }
         public void RotateAround(Vector3 point, Vector3 axis, float degrees)
         {
-            float a = degrees * Math.Sign(axis.z) * (float)Math.PI / 180, x = position.x - point.x, y = position.y - point.y;
-            position = new Vector3(point.x + x * (float)Math.Cos(a) - y * (float)Math.Sin(a), point.y + x * (float)Math.Sin(a) + y * (float)Math.Cos(a), position.z);
-            angle += degrees * Math.Sign(axis.z);
+            float turn = degrees * Math.Sign(axis.z);
+            Vector2 p = (Vector2)point + Vector2.Rotate((Vector2)position - point, turn);
+            position = new Vector3(p.x, p.y, position.z);
+            angle += turn;
         }
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
     }

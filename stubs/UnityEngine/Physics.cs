@@ -39,15 +39,10 @@ namespace UnityEngine
         public Vector2 size = new Vector2(1, 1);
 
         Vector2 Half => new Vector2(size.x * Math.Abs(transform.localScale.x), size.y * Math.Abs(transform.localScale.y)) / 2;
-        Vector2 Turn(Vector2 v, float degrees)
-        {
-            double a = degrees * Math.PI / 180;
-            return new Vector2((float)(v.x * Math.Cos(a) - v.y * Math.Sin(a)), (float)(v.x * Math.Sin(a) + v.y * Math.Cos(a)));
-        }
 
         internal override bool Cast(Vector2 origin, Vector2 direction, out float t, out Vector2 normal)
         {
-            Vector2 o = Turn(origin - transform.position, -transform.angle), d = Turn(direction, -transform.angle), h = Half;
+            Vector2 o = Vector2.Rotate(origin - transform.position, -transform.angle), d = Vector2.Rotate(direction, -transform.angle), h = Half;
             float enter = 0, exit = float.MaxValue;
             Vector2 n = new Vector2(0, 0);
             for (int axis = 0; axis < 2; axis++)
@@ -59,15 +54,15 @@ namespace UnityEngine
                 exit = Math.Min(exit, Math.Max(t1, t2));
             }
             t = enter;
-            normal = Turn(n, transform.angle);
+            normal = Vector2.Rotate(n, transform.angle);
             return enter <= exit;
         }
 
         public override Vector2 ClosestPoint(Vector2 position)
         {
-            Vector2 p = Turn(position - transform.position, -transform.angle), h = Half;
+            Vector2 p = Vector2.Rotate(position - transform.position, -transform.angle), h = Half;
             p = new Vector2(Math.Clamp(p.x, -h.x, h.x), Math.Clamp(p.y, -h.y, h.y));
-            return Turn(p, transform.angle) + transform.position;
+            return Vector2.Rotate(p, transform.angle) + transform.position;
         }
     }
 
