@@ -104,7 +104,7 @@ public class LIuXingMgn : MonoBehaviour
                 else
                 {
                     //单纯延长该路线
-                    transform.position = Vector2.MoveTowards(transform.position, currentMoveDir * 10, Time.deltaTime * speed);
+                    transform.position = Vector2.MoveTowards(transform.position, (Vector2)transform.position + currentMoveDir * 10, Time.deltaTime * speed);
                 }
             }
 

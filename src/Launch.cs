@@ -195,12 +195,15 @@ public class Launch : MonoBehaviour
     public bool IsInstallTAPTAP()
     {
         bool installed = false;
-        AndroidJavaObject packageManager = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity").Call<AndroidJavaObject>("getPackageManager");
+        using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+        using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
+        using (AndroidJavaObject packageManager = jo.Call<AndroidJavaObject>("getPackageManager"))
         try
         {
             // getPackageInfo throws when the package is absent, so the catch is the usual
             // not-installed path.
-            if (packageManager.Call<AndroidJavaObject>("getPackageInfo", "com.taptap", 0) != null)
+            using (AndroidJavaObject packageInfo = packageManager.Call<AndroidJavaObject>("getPackageInfo", "com.taptap", 0))
+            if (packageInfo != null)
             {
                 installed = true;
             }

@@ -67,6 +67,7 @@ public class RankPanel : MonoBehaviour {
     void ShowRankPanel()
     {
         mRankPanel.SetActive(true);
+        errorTip.SetActive(false);
         // Old rows are destroyed on every open so rows from an earlier response are not stacked
         // twice. Destroy runs at frame end, so this loop does not change the child list while it
         // runs.
@@ -74,9 +75,7 @@ public class RankPanel : MonoBehaviour {
         {
             Destroy(item.transform.gameObject);
         }
-        // There is no null check on SocketManager.Instance or mSocket here, unlike the callers in
-        // MainPanel.
-        if (!SocketManager.Instance.mSocket.IsConnected)
+        if (SocketManager.Instance == null || SocketManager.Instance.mSocket == null || !SocketManager.Instance.mSocket.IsConnected)
         {
             Debug.Log("当前处于单机状态！排行榜数据请求失败！");
             errorTip.SetActive(true);

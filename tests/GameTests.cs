@@ -97,25 +97,13 @@ public class GameTests
         Assert.Equal(new Vector2(7, 0), (Vector2)board.position);
 
         // A reflector just ahead of the meteor, turned so that it bounces toward the target.
-        Vector2 target, at, d;
-        for (int tries = 0; ; tries++)
-        {
-            Vector2 m1 = Find("LIuXing").transform.position;
-            p.Do("wait 0.05");
-            Vector2 m2 = Find("LIuXing").transform.position;
-            d = (m2 - m1).normalized;
-            at = m2 + d * 0.8f;
-            target = Find("Target").transform.position;
-            float ahead = Vector2.Dot(target - m2, d);
-            bool inTheWay = ahead > -0.5f && ahead < 1.6f && (target - m2 - d * ahead).magnitude < 0.7f;
-            if (!inTheWay && Vector2.Dot((target - at).normalized, d) < 0.8f) break;
-            Assert.True(tries < 20);
-            p.Do("wait 0.3");
-        }
-        Vector2 n = ((target - at).normalized - d).normalized, u = new Vector2(-n.y, n.x);
+        Vector2 target = default;
         int before = GameManager.Instance.GetScore();
-        p.Do("swipe " + Px(at - u * 0.75f) + " " + Px(at + u * 0.75f));
-        for (int i = 0; i < 50 && board.position != FanSheBan.hidePos; i++) p.Game.Frame();
+        Lay(p, (at, d) =>
+        {
+            target = Find("Target").transform.position;
+            return Clear(at - d * 0.8f, d, 1.6f, target, 0.7f) && Vector2.Dot((target - at).normalized, d) < 0.8f ? (target - at).normalized : null;
+        });
         Assert.Equal(new Vector2(7, 0), (Vector2)board.position);
         for (int i = 0; i < 80 && GameManager.Instance.GetScore() == before; i++) p.Do("wait 0.1");
         Assert.Contains("text_Score: " + (before + 1), p.Screen);
@@ -137,6 +125,23 @@ public class GameTests
         string account = GameData.Instance.GetAccount(), password = GameData.Instance.GetPassword();
         EventCenter.Broadcast(EventDefine.InitPlayerData, new PlayerInfo { score = 50 });
         p.Do("click btnStart");
+        p.Do("wait 0.2");
+
+        // Turned aside, off the centre and clear of the target, the meteor keeps to the reflected
+        // line.
+        Vector2 heading = Lay(p, (at, d) =>
+        {
+            Vector2 target = Find("Target").transform.position, side = new Vector2(-d.y, d.x);
+            if (at.magnitude < 2 || at.magnitude > 5 || !Clear(at - d * 0.8f, d, 1.6f, target, 0.7f)) return null;
+            foreach (Vector2 way in new[] { side, -side })
+                if (Clear(at, way, 9, target, 0.7f) && Clear(at, way, 9, FanSheBan.hidePos, 1)) return way;
+            return null;
+        });
+        float turn = Find("FanSheBan").transform.eulerAngles.z * MathF.PI / 180;
+        Vector2 m1 = Find("LIuXing").transform.position;
+        p.Do("wait 0.2");
+        Vector2 moved = ((Vector2)Find("LIuXing").transform.position - m1).normalized;
+        Assert.True((moved - Vector2.Reflect(heading, new Vector2(-MathF.Sin(turn), MathF.Cos(turn)))).magnitude < 0.005f);
         PlayRound(p);
         int change = GameManager.Instance.changeNum;
         Assert.InRange(change, -5, 9);
@@ -190,6 +195,11 @@ public class GameTests
         Assert.Contains("rankText: 3", p.Screen);
         EventCenter.Broadcast(EventDefine.updateLeaderBoard, new ResponseLeaderBoard());
         Assert.Contains("errorTip", p.Screen);
+        p.Do("click btn_Back");
+        p.Do("click btnRank");
+        p.Do("wait 0.2");
+        Assert.Contains("rankText: 3", p.Screen);
+        Assert.DoesNotContain("errorTip", p.Screen);
     }
 
     [Fact]
@@ -263,6 +273,43 @@ public class GameTests
         p.Do("click btn_duihuanma");
         p.Do("click btn_sendDuihuanma");
         Assert.Contains("当前没有连接服务器", p.Screen);
+
+        SocketManager.Instance = null;
+        p.Do("click btnRank");
+        Assert.Contains("errorTip", p.Screen);
+    }
+
+    /// <summary>
+    /// Once <paramref name="aim"/> gives a way out for the meteor at a point 0.8 ahead of it, lays a
+    /// reflector there that turns it that way and runs until the bounce; returns its heading before.
+    /// </summary>
+    static Vector2 Lay(Play p, Func<Vector2, Vector2, Vector2?> aim)
+    {
+        for (int tries = 0; ; tries++)
+        {
+            Vector2 m1 = Find("LIuXing").transform.position;
+            p.Do("wait 0.05");
+            Vector2 m2 = Find("LIuXing").transform.position;
+            Vector2 d = (m2 - m1).normalized, at = m2 + d * 0.8f;
+            Vector2? way = aim(at, d);
+            if (way != null)
+            {
+                Vector2 n = (way.Value - d).normalized, u = new Vector2(-n.y, n.x);
+                p.Do("swipe " + Px(at - u * 0.75f) + " " + Px(at + u * 0.75f));
+                Transform board = Find("FanSheBan").transform;
+                for (int i = 0; i < 50 && board.position != FanSheBan.hidePos; i++) p.Game.Frame();
+                return d;
+            }
+            Assert.True(tries < 20);
+            p.Do("wait 0.3");
+        }
+    }
+
+    /// <summary>Whether the point stays off the way from <paramref name="from"/> along <paramref name="dir"/>.</summary>
+    static bool Clear(Vector2 from, Vector2 dir, float length, Vector2 point, float radius)
+    {
+        float ahead = Vector2.Dot(point - from, dir);
+        return !(ahead > -0.5f && ahead < length && (point - from - dir * ahead).magnitude < radius);
     }
 
     static void PlayRound(Play p)
