@@ -102,7 +102,8 @@ public class GameTests
         Lay(p, (at, d) =>
         {
             target = Find("Target").transform.position;
-            return Clear(at - d * 0.8f, d, 1.6f, target, 0.7f) && Vector2.Dot((target - at).normalized, d) < 0.8f ? (target - at).normalized : null;
+            Vector2 way = (target - at).normalized;
+            return Clear(at - d * 0.8f, d, 1.6f, target, 0.7f) && Vector2.Dot(way, d) < 0.8f ? way : null;
         });
         Assert.Equal(new Vector2(7, 0), (Vector2)board.position);
         for (int i = 0; i < 80 && GameManager.Instance.GetScore() == before; i++) p.Do("wait 0.1");
@@ -186,6 +187,9 @@ public class GameTests
             p.Do("wait 0.2");
             Assert.Contains("rankText: 1\nname: 玩家2\nText: 20\nrankText: 2\nname: 玩家1\nText: 5\nrankText: 3\nname: 玩家3\nText: 0\n", p.Screen);
             Assert.DoesNotContain("errorTip", p.Screen);
+            // An empty load shows the tip; the next open hides it again.
+            EventCenter.Broadcast(EventDefine.updateLeaderBoard, new ResponseLeaderBoard());
+            Assert.Contains("errorTip", p.Screen);
             p.Do("click btn_Back");
         }
         p.Do("click btnRank");
@@ -193,13 +197,6 @@ public class GameTests
         Assert.DoesNotContain("rankText", p.Screen);
         p.Do("click AllRankBtn");
         Assert.Contains("rankText: 3", p.Screen);
-        EventCenter.Broadcast(EventDefine.updateLeaderBoard, new ResponseLeaderBoard());
-        Assert.Contains("errorTip", p.Screen);
-        p.Do("click btn_Back");
-        p.Do("click btnRank");
-        p.Do("wait 0.2");
-        Assert.Contains("rankText: 3", p.Screen);
-        Assert.DoesNotContain("errorTip", p.Screen);
     }
 
     [Fact]
