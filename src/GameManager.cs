@@ -147,7 +147,7 @@ public class GameManager : MonoBehaviour
 		{
 			// Example: endScore 50, increaseScore 4 gives min(50, max(4, 10)) / 2 = 5, and integer
 			// Random.Range(-5, 4) yields -5..3. With no hits the result is always negative.
-			changeNum = UnityEngine.Random.Range(-((Mathf.Min(endScore, (Mathf.Max((int)increaseScore, 10)))) / 2), increaseScore);
+			changeNum = UnityEngine.Random.Range(-(Mathf.Min(endScore, Mathf.Max(increaseScore, 10)) / 2), increaseScore);
 			endScore += changeNum;
 			GameData.Instance.SetEndScore(endScore);
 		}

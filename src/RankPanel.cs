@@ -140,7 +140,7 @@ public class RankPanel : MonoBehaviour {
         // 3.
         for (int i = 0; i < GameManager.Instance.ArrLB.Count; i++)
         {
-            GameObject item =  Object.Instantiate(vars.aRankPre,content.transform) as GameObject;
+            GameObject item =  Object.Instantiate(vars.aRankPre,content.transform);
             item.transform.Find("rankText").GetComponent<Text>().text = (i+1).ToString();   
             item.transform.Find("name").GetComponent<Text>().text = ((ArrayList)GameManager.Instance.ArrLB[i])[0].ToString();
             item.transform.Find("Text").GetComponent<Text>().text = ((ArrayList)GameManager.Instance.ArrLB[i])[1].ToString();

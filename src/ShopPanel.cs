@@ -50,8 +50,8 @@ public class ShopPanel : MonoBehaviour {
 
         // Both shop items are built in code from one prefab. Their IDs are kept in hidden Text
         // children, and btn_shopitemClick reads them back.
-        GameObject shopitem1 = Instantiate(vars.ShopItemPre,ItemContent.transform) as GameObject;
-        GameObject shopitem2= Instantiate(vars.ShopItemPre,ItemContent.transform) as GameObject;
+        GameObject shopitem1 = Instantiate(vars.ShopItemPre,ItemContent.transform);
+        GameObject shopitem2= Instantiate(vars.ShopItemPre,ItemContent.transform);
         shopitem1.transform.Find("typeID").GetComponent<Text>().text = (1).ToString();
         shopitem1.transform.Find("itemID").GetComponent<Text>().text = (1).ToString();
         shopitem1.transform.Find("item").GetComponent<Image>().sprite = vars.diqiuImage;
