@@ -91,7 +91,7 @@ public class GameManager : MonoBehaviour
 	/// </summary>
 	private void Init()
 	{
-		account = SystemInfo.deviceUniqueIdentifier; ;
+		account = SystemInfo.deviceUniqueIdentifier;
 		// Both credentials derive from the device identifier. The password appends privatekey to
 		// it.
 		password = SystemInfo.deviceUniqueIdentifier + privatekey;

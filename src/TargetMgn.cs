@@ -47,9 +47,7 @@ public class TargetMgn : MonoBehaviour
     /// </summary>
     Vector2 GenBornPoint()
     {
-        Vector2 v2 = new Vector2(0, 0);
         // x in -2..2 and y in -2.8..4, inside the ring where the meteor spawns.
-        v2 = new Vector2(Random.Range(-2f, 2f), Random.Range(-2.8f, 4f));
-        return v2;
+        return new Vector2(Random.Range(-2f, 2f), Random.Range(-2.8f, 4f));
     }
 }
