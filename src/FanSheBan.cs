@@ -38,9 +38,9 @@ public class FanSheBan : MonoBehaviour
                 // Midpoint is taken in screen pixels and then converted, so the reflector is
                 // centred on the swipe.
                 Vector2 centerPoint = Camera.main.ScreenToWorldPoint(new Vector2((StartPos.x + EndPos.x) / 2, (StartPos.y + EndPos.y) / 2));
-                Vector2 Temp1 = Camera.main.ScreenToWorldPoint(StartPos);
-                Vector2 Temp2 = Camera.main.ScreenToWorldPoint(EndPos);
-                float distance = Vector2.Distance(Temp1, Temp2);
+                Vector2 startPoint = Camera.main.ScreenToWorldPoint(StartPos);
+                Vector2 endPoint = Camera.main.ScreenToWorldPoint(EndPos);
+                float distance = Vector2.Distance(startPoint, endPoint);
                 // Width follows swipe length in world units: a 3-unit swipe gives 3 × 0.2833 ≈
                 // 0.85 local scale, while height stays 0.08.
                 transform.localScale = new Vector2(distance * ratioForScale, 0.08f);

@@ -223,8 +223,8 @@ public class Launch : MonoBehaviour
     {
         using (AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
         using (AndroidJavaObject jo = jc.GetStatic<AndroidJavaObject>("currentActivity"))
-        using (AndroidJavaObject packegeManager = jo.Call<AndroidJavaObject>("getPackageManager"))
-        using (AndroidJavaObject intent = packegeManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", pkgName))
+        using (AndroidJavaObject packageManager = jo.Call<AndroidJavaObject>("getPackageManager"))
+        using (AndroidJavaObject intent = packageManager.Call<AndroidJavaObject>("getLaunchIntentForPackage", pkgName))
   
         if (intent != null)
         {

@@ -16,8 +16,8 @@ public class RankPanel : MonoBehaviour {
     private ManagerVars vars;
     private Button btn_Back;
   
-    private GameObject AllRankSroll;
-    private GameObject DayRankSroll;
+    private GameObject AllRankScroll;
+    private GameObject DayRankScroll;
     public GameObject content;
     private GameObject AllRankContent;
     private GameObject DayRankContent;
@@ -39,8 +39,8 @@ public class RankPanel : MonoBehaviour {
         btn_Back = this.transform.Find("RankPanel/btn_Back").GetComponent<Button>();
         btn_Back.onClick.AddListener(OnBackButtonClick);
 
-        AllRankSroll = this.transform.Find("RankPanel/RankContent/AllRankScrollRect").gameObject;
-        DayRankSroll = this.transform.Find("RankPanel/RankContent/DayRankScrollRect").gameObject;
+        AllRankScroll = this.transform.Find("RankPanel/RankContent/AllRankScrollRect").gameObject;
+        DayRankScroll = this.transform.Find("RankPanel/RankContent/DayRankScrollRect").gameObject;
         AllRankContent = this.transform.Find("RankPanel/RankContent/AllRankScrollRect/ViewPoint/Content").gameObject;
         DayRankContent = this.transform.Find("RankPanel/RankContent/DayRankScrollRect/ViewPoint/Content").gameObject;
 
@@ -51,7 +51,7 @@ public class RankPanel : MonoBehaviour {
 
    
         // All panels start hidden, and the all-time list is the default tab.
-        DayRankSroll.SetActive(false);
+        DayRankScroll.SetActive(false);
         mRankPanel.SetActive(false);
         errorTip.SetActive(false);
         vars = ManagerVars.GetManagerVars();
@@ -86,14 +86,14 @@ public class RankPanel : MonoBehaviour {
     private void OnAllRankBtnClick()
     {
         EventCenter.Broadcast(EventDefine.PlayClickAudio);
-        AllRankSroll.SetActive(true);
-        DayRankSroll.SetActive(false);
+        AllRankScroll.SetActive(true);
+        DayRankScroll.SetActive(false);
     }
     private void OnDayRankBtnClick()
     {
         EventCenter.Broadcast(EventDefine.PlayClickAudio);
-        AllRankSroll.SetActive(false);
-        DayRankSroll.SetActive(true);
+        AllRankScroll.SetActive(false);
+        DayRankScroll.SetActive(true);
     }
     
     private void OnBackButtonClick()
