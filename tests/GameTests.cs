@@ -96,14 +96,16 @@ public class GameTests
         p.Do("wait 1.05");
         Assert.Equal(new Vector2(7, 0), (Vector2)board.position);
 
-        // A reflector just ahead of the meteor, turned so that it bounces toward the target.
+        // A reflector just ahead of the meteor, turned so that it bounces toward the target, which
+        // is set 2 off the meteor's way on the centre's side, so that no direct hit comes first.
         Vector2 target = default;
         int before = GameManager.Instance.GetScore();
         Lay(p, (at, d) =>
         {
-            target = Find("Target").transform.position;
-            Vector2 way = (target - at).normalized;
-            return Clear(at - d * 0.8f, d, 1.6f, target, 0.7f) && Vector2.Dot(way, d) < 0.8f ? way : null;
+            Vector2 side = new Vector2(-d.y, d.x);
+            if (Vector2.Dot(side, at) > 0) side = -side;
+            Find("Target").transform.position = target = at + side * 2;
+            return side;
         });
         Assert.Equal(new Vector2(7, 0), (Vector2)board.position);
         for (int i = 0; i < 80 && GameManager.Instance.GetScore() == before; i++) p.Do("wait 0.1");
@@ -288,7 +290,8 @@ public class GameTests
             p.Do("wait 0.05");
             Vector2 m2 = Find("LIuXing").transform.position;
             Vector2 d = (m2 - m1).normalized, at = m2 + d * 0.8f;
-            Vector2? way = aim(at, d);
+            // A jump is a respawn after a hit, which gives no heading.
+            Vector2? way = (m2 - m1).magnitude < 1 ? aim(at, d) : null;
             if (way != null)
             {
                 Vector2 n = (way.Value - d).normalized, u = new Vector2(-n.y, n.x);
@@ -311,7 +314,8 @@ public class GameTests
 
     static void PlayRound(Play p)
     {
-        for (int i = 0; i < 24 && !p.Screen.Contains("text_EndScore"); i++) p.Do("wait 0.5");
+        // Each hit on the way respawns the meteor, so a round may run long.
+        for (int i = 0; i < 120 && !p.Screen.Contains("text_EndScore"); i++) p.Do("wait 0.5");
         Assert.True(GameManager.Instance.IsGameOver);
         p.Do("wait 0.2");
     }
